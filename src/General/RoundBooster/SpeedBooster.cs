@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace General.RoundBooster
+{
+    public class SpeedBooster : BoosterBase
+    {
+        public override void StartEffect()
+        {
+            if (!isActivated)
+            {
+                base.StartEffect();
+                // Doubles game time. Booster timers use unscaled time, so the boost still lasts
+                // its real Duration.
+                Time.timeScale = 2f;
+                AnalyticsManager.Instance.SendEvent("roundBooster_speed_video");
+            }
+            else
+            {
+                timer += Duration;
+            }
+        }
+
+        public override void StopEffect()
+        {
+            if (isActivated)
+            {
+                base.StopEffect();
+                // Restores normal game speed only when this booster was actually running.
+                Time.timeScale = 1f;
+            }
+        }
+    }
+}

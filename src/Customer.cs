@@ -259,6 +259,7 @@ public class Customer : MonoBehaviour
         animator.SetInteger("State", 1);
         nmAgent.SetDestination(destination);
         lastDestination = destination;
+        callback = action;
         destinationReached = false;
 
 

@@ -321,6 +321,8 @@ public class GameManager : MonoBehaviour
             {
                 progress.locationProgressList[0].locationLevel = progress.level;
                 progress.locationProgressList[0].locationLevelProgress = progress.levelProgress;
+                progress.level = 0;
+                progress.levelProgress = 0;
             }
 
             for (int i = 0; i < progress.locationProgressList.Count; i++)

@@ -12,6 +12,7 @@ namespace General.RoundBooster
                 // Doubles game time. Booster timers use unscaled time, so the boost still lasts
                 // its real Duration.
                 Time.timeScale = 2f;
+                EventManager.Instance.TriggerEvent(EventKind.START_BOOST);
                 AnalyticsManager.Instance.SendEvent("roundBooster_speed_video");
             }
             else
@@ -27,6 +28,7 @@ namespace General.RoundBooster
                 base.StopEffect();
                 // Restores normal game speed only when this booster was actually running.
                 Time.timeScale = 1f;
+                EventManager.Instance.TriggerEvent(EventKind.STOP_BOOST);
             }
         }
     }

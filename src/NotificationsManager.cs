@@ -1,0 +1,7 @@
+public class NotificationsManager : Singleton<NotificationsManager>
+{
+    public void ToggleNotifications()
+    {
+        GameManager.Instance.progress.notificationsOn = !GameManager.Instance.progress.notificationsOn;
+    }
+}

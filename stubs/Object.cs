@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -150,6 +151,11 @@ namespace UnityEngine
                 }
             }
             return default;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>()

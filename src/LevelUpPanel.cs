@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class LevelUpPanel : MonoBehaviour
 {
     [SerializeField] private GameObject panel;
-    [SerializeField] private Text levelTxt;
+    [SerializeField] private Text newLevelTxt;
     [SerializeField] private Button closeBtn;
     [SerializeField] private AudioClip openPanelSfx;
     [SerializeField] private AudioClip buttonClickSfx;
@@ -27,7 +27,7 @@ public class LevelUpPanel : MonoBehaviour
     private void OpenPanel()
     {
         panel.SetActive(true);
-        levelTxt.text = "Level " + GameManager.Instance.level.ToString();
+        newLevelTxt.text = "Level " + GameManager.Instance.level.ToString();
         AudioManager.Instance.PlaySfx(openPanelSfx);
     }
 

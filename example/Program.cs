@@ -227,7 +227,7 @@ public static class Game
         var boosters = new List<BoosterBase> { Booster<ProfitBooster>(roundBooster), Booster<SpeedBooster>(roundBooster), Booster<CustomersBusBooster>(roundBooster) };
         Wire<RoundBoosterManager>(roundBooster, ("boosters", boosters), ("parent", boosterPanel));
         roundBooster.AddComponent<RoundBoosterTimer>();
-        Wire<ShiningStars>(roundBooster, ("starPrefab", Prefab("star", typeof(RectTransform), typeof(Image))), ("rangeX", 100f), ("rangeY", 100f));
+        Wire<ShiningStars>(roundBooster, ("starPrefab", Prefab("star", typeof(RectTransform), typeof(Image))), ("parent", Obj("stars", roundBooster).transform), ("rangeX", 100f), ("rangeY", 100f));
         Button watchVideo = Obj("watchVideoBtn", boosterPanel).AddComponent<Button>();
         watchVideo.gameObject.AddComponent<Image>();
         watchVideo.onClick.AddListener(roundBooster.GetComponent<RoundBoosterManager>().OnClick_WatchVideo);

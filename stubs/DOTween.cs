@@ -289,12 +289,17 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return DOTween.To(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration, Lerp);
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return DOTween.To(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration, Lerp);
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        private static Tweener Fade(UnityEngine.Object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
+            return DOTween.To(target, () => get().a, a => set(new Color(get().r, get().g, get().b, a)), endValue, duration, Lerp);
         }
     }
 }

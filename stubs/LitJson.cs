@@ -7,7 +7,6 @@ namespace LitJson
     [Flags]
     public enum JsonIgnoreWhen
     {
-        Never = 0,
         Serializing = 1,
         Deserializing = 2
     }

@@ -37,6 +37,7 @@ public class LocationAndPanelTests : GameTest
         GameManager.Instance.AddSoftCurrency(100, 0);
         Click("upgradeSlidesBtn");
         Assert.True(Shown("Slide1"));
+        Assert.True(Obj("Slide1").transform.Find("dust").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(Obj("NewSlidePanel").transform.Find("panel").gameObject.activeSelf);
 
         Click("closeBtn");

@@ -65,6 +65,7 @@ public class StartTests : GameTest
         Assert.Contains("timePassedTxt: 0D:0H:10M", Screen);
         Click("collectBtn");
         Assert.Equal(150UL, Coins);
+        Assert.True(Find<ParticleSystem>("particles").isPlaying);
         Assert.False(Shown("passiveIncomePanel"));
 
         Game.Quit();

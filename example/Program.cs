@@ -93,7 +93,7 @@ public static class Game
 
     public static string Click(string name)
     {
-        Button button = Engine.SceneObjects().Where(go => go.name == name && go.activeInHierarchy).Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null);
+        Button button = Engine.ActiveObjects().Where(go => go.name == name).Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null);
         if (button == null)
         {
             return "No button " + name;
@@ -109,7 +109,7 @@ public static class Game
     public static string Show()
     {
         var screen = new StringBuilder();
-        foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+        foreach (GameObject go in Engine.ActiveObjects())
         {
             string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TextMeshPro>()?.text;
             Image image = go.GetComponent<Image>();
@@ -317,10 +317,15 @@ public static class Game
         GameObject go = Obj(name);
         foreach (Type type in components)
         {
-            typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
+            AddComponent(go, type);
         }
         Engine.Asset(go);
         return go;
+    }
+
+    private static object AddComponent(GameObject go, Type type)
+    {
+        return typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
     }
 
     /// <summary>
@@ -372,7 +377,7 @@ public static class Game
                 {
                     child.AddComponent<Image>();
                 }
-                field.SetValue(script, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(child, null));
+                field.SetValue(script, AddComponent(child, type));
             }
         }
         return script;

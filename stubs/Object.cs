@@ -80,9 +80,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.ActiveObjects())
             {
-                if (go.activeInHierarchy && go.GetComponent<T>() is T found)
+                if (go.GetComponent<T>() is T found)
                 {
                     return found;
                 }
@@ -186,9 +186,9 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.ActiveObjects())
             {
-                if (go.name == name && go.activeInHierarchy)
+                if (go.name == name)
                 {
                     return go;
                 }

@@ -45,6 +45,11 @@ public static class Game
         }
         Engine.AddScene("GameScene", BuildGameScene);
         Engine.Build(BuildFirstScene);
+        do
+        {
+            Engine.Step();
+        }
+        while (Engine.Loading);
     }
 
     public static void Quit()

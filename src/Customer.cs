@@ -341,6 +341,7 @@ public class Customer : MonoBehaviour
                 tweenSequence.Kill(false);
             }
 
+            sliding = false;
             tweenSequence = null;
             nmAgent.enabled = false;
             pool.ReturnToPool(this);

@@ -88,6 +88,22 @@ public class CustomerTests : GameTest
         Assert.True(arrived);
     }
 
+    [Fact]
+    public void RidesStillPayAfterTheSlidesAreBoughtToTheLastLevel()
+    {
+        StartGame();
+        GameManager.Instance.AddSoftCurrency(1_000_000, 0);
+        for (int i = 0; i < 9; i++)
+        {
+            Click("upgradeSlidesBtn");
+            Engine.Run(3f);
+        }
+
+        ulong coins = Coins;
+        Engine.Run(60f);
+        Assert.True(Coins > coins);
+    }
+
     private static IEnumerable<GameObject> Customers()
     {
         return Engine.SceneObjects().Where(go => go.GetComponent<Customer>() != null && go.transform.root.name == "Location0");

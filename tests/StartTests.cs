@@ -8,8 +8,8 @@ public class StartTests : GameTest
     public void StartsWithDefaultProgressAndFadesTheLoadingPanelOut()
     {
         Game.Start();
-        Engine.Step();
         Assert.True(Shown("loadingScreenPanel"));
+        Assert.Contains("upgradeTicketBtnPrice: 25", Screen);
 
         Engine.Run(1.5f);
 
@@ -74,6 +74,19 @@ public class StartTests : GameTest
         Click("x3CollectBtn");
         Assert.Equal(150UL + 3 * 120 * 3 * 5, Coins);
         Assert.False(Shown("passiveIncomePanel"));
+    }
+
+    [Fact]
+    public void TheClearDataCommandDeletesTheSaveAndThePlayerPrefs()
+    {
+        StartGame();
+        PlayerPrefs.SetInt("RatedBefore", 1);
+        Game.Quit();
+        Assert.NotNull(Saved());
+
+        Game.Command("menu ClearData");
+        Assert.Null(Saved());
+        Assert.Equal(0, PlayerPrefs.GetInt("RatedBefore"));
     }
 
     private static PlayerData Saved()

@@ -104,6 +104,19 @@ public class UpgradeTests : GameTest
         Assert.False(Buy(rows[0]).interactable);
     }
 
+    [Fact]
+    public void TheReplaceCommandSwapsTheSixthAndSeventhOrnamentsInTheMenu()
+    {
+        StartGame();
+        Game.Command("menu Replace");
+        EventManager.Instance.TriggerEvent(EventKind.LOCATION_SWITCHED);
+        Engine.Step();
+
+        OrnamentMenuElement[] rows = Rows();
+        Assert.Equal("Lighthouse", Label(rows[5], "nameTxt"));
+        Assert.Equal("Stones", Label(rows[6], "nameTxt"));
+    }
+
     internal static OrnamentMenuElement[] Rows()
     {
         return Engine.SceneObjects().Select(go => go.GetComponent<OrnamentMenuElement>()).Where(row => row != null).ToArray();

@@ -126,7 +126,7 @@ public class Customer : MonoBehaviour
 
         tweenSequence.Append(transform.DOMove(entrancePath[1].position, entranceRoadLastNodeTime));
         //When starting slide
-        tweenSequence.Append(transform.DOMove(slidePath[0].position, baseSlideSpeed * 0.1f)
+        tweenSequence.Append(transform.DOMove(slidePath[0].position, 0.1f / baseSlideSpeed)
             .OnComplete(delegate ()
             {
                 animator.SetInteger("State", 2);
@@ -146,7 +146,7 @@ public class Customer : MonoBehaviour
         tweenSequence.AppendCallback(CustomerDone);
 
         //After slide - before and after swimming motion
-        tweenSequence.Append(transform.DOMove(swimingPath[0].position, baseSlideSpeed * 0.05f));
+        tweenSequence.Append(transform.DOMove(swimingPath[0].position, 0.05f / baseSlideSpeed));
         for (int i = 1; i < swimingPath.Count; i++)
         {
             float distanceBetweenNodes = Vector3.Distance(swimingPath[i].position, swimingPath[i - 1].position);

@@ -37,7 +37,7 @@ public class DataSerializer
 
     public void Save(object saveObject, string fileName)
     {
-        var file = File.Create(Application.persistentDataPath + dir + fileName + ".bin");
+        using var file = File.Create(Application.persistentDataPath + dir + fileName + ".bin");
         binaryFormatter.Serialize(file, saveObject);
         file.Close();
     }
@@ -46,7 +46,7 @@ public class DataSerializer
     {
         if (File.Exists(Application.persistentDataPath + dir + fileName + ".bin"))
         {
-            var file = File.Open(Application.persistentDataPath + dir + fileName + ".bin", FileMode.Open);
+            using var file = File.Open(Application.persistentDataPath + dir + fileName + ".bin", FileMode.Open);
             object load = binaryFormatter.Deserialize(file);
             file.Close();
 

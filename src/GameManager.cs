@@ -84,7 +84,7 @@ public class GameManager : MonoBehaviour
 
     public void SwitchLocation(int nextLocation)
     {
-        if (nextLocation != progress.currentLocation && nextLocation <= locationSettings.Count)
+        if (nextLocation != progress.currentLocation && nextLocation < locationSettings.Count)
         {
             progress.currentLocation = nextLocation;
 
@@ -267,7 +267,7 @@ public class GameManager : MonoBehaviour
             EventManager.Instance.TriggerEvent(EventKind.PLAYER_SOFT_CURRENCY_UPDATED);
             EventManager.Instance.TriggerEvent(EventKind.UPGRADE_ORNAMENT);
 
-            AnalyticsManager.Instance.SendEvent("slideButton_LevelUp");
+            AnalyticsManager.Instance.SendEvent("ornamentButton_LevelUp");
 
             AudioManager.Instance.PlaySfx(upgradeSfx);
         }
@@ -407,6 +407,7 @@ public class GameManager : MonoBehaviour
     {
         DataSerializer.Instance.Reset();
         PlayerPrefs.DeleteAll();
+        progress = PlayerData.GetDefaultPlayerData();
     }
 
     public void ResetPlayerData()

@@ -17,7 +17,7 @@ public class PassiveIncome : MonoBehaviour
     [SerializeField] private AudioClip openPanelSfx;
     [SerializeField] private AudioClip rewardSfx;    
 
-    private int passiveIncome;    
+    private ulong passiveIncome;    
 
     private void OnEnable()
     {
@@ -44,10 +44,8 @@ public class PassiveIncome : MonoBehaviour
     private void ShowPassiveIncome() 
     {       
         passiveIncomePanel.SetActive (true);
-        // Truncated to int before scaling, so fractional income is lost and large values can
-        // overflow the int.
-        passiveIncome = (int) GameManager.Instance.passiveIncome;
-        int multiplier = GameManager.Instance.GetCurrentLocationSettings().multiplier;
+        passiveIncome = (ulong) GameManager.Instance.passiveIncome;
+        ulong multiplier = (ulong) GameManager.Instance.GetCurrentLocationSettings().multiplier;
         // Example: 150 passive income at multiplier 4 gives 600 shown, 1800 on the tripled button.
         passiveIncome = multiplier * passiveIncome;
         passiveIncomeTxt.text = NiceCurrencyFormat.GetValue ( (ulong) passiveIncome, minSplitValue: 2 );

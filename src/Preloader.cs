@@ -11,6 +11,7 @@ public class Preloader : MonoBehaviour
 
     public void StartLoadingScreen()
     {
+        DOTween.Kill(gameObject.GetInstanceID());
         loadingScreenPanel.SetActive(true);
         loadingImagePanel.color = new Color32(80, 100, 120, 255);
     }

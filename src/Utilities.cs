@@ -59,16 +59,15 @@ public static class Utilities
         float targetAmount = lerpValue;
         var lerp = DOTween.Sequence();
 
-        // lerpAmount runs from 0 to lerpValue, so the interpolation factor only ends at 1 when
-        // lerpValue is 1; other lengths over- or undershoot before the final callback sets
-        // newValue.
+        // lerpAmount runs from 0 to lerpValue and the interpolation factor from 0 to 1. Steps use
+        // unscaled time, so the loop also ends while the time scale is zero.
         while (lerpAmount < targetAmount)
         {
-            lerpAmount += Time.deltaTime;
+            lerpAmount += Time.unscaledDeltaTime;
             // Each step captures its own res, so every callback shows the value computed for that
             // step.
-            var res = Utilities.lerp(oldValue, newValue, lerpAmount);
-            lerp.AppendInterval(Time.deltaTime);
+            var res = Utilities.lerp(oldValue, newValue, System.Math.Min(lerpAmount / targetAmount, 1f));
+            lerp.AppendInterval(Time.unscaledDeltaTime);
             lerp.AppendCallback(delegate
             {
                 textLabel.text = NiceCurrencyFormat.GetValue(res);
@@ -77,7 +76,7 @@ public static class Utilities
 
         // The last step always writes newValue exactly, covering rounding in the intermediate
         // steps, then fires the callback.
-        lerp.AppendInterval(Time.deltaTime);
+        lerp.AppendInterval(Time.unscaledDeltaTime);
         lerp.AppendCallback(delegate
         {
             textLabel.text = NiceCurrencyFormat.GetValue(newValue);

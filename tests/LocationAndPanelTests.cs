@@ -27,6 +27,9 @@ public class LocationAndPanelTests : GameTest
         Assert.Contains("upgradeTicketBtnLevel: Level 1", Screen);
         Assert.Contains("upgradeTicketBtnPrice: 75", Screen);
         Assert.Equal("600", UpgradeTests.Label(UpgradeTests.Rows()[0], "priceTxt"));
+
+        GameManager.Instance.SwitchLocation(2);
+        Assert.Equal(1, GameManager.Instance.currentLocationNumber);
     }
 
     [Fact]

@@ -75,6 +75,9 @@ public class MenuTests : GameTest
     {
         StartGame();
         Click("addMillionMoneyBtn");
+        // The count-up runs over 0.35 s, so after 0.2 s it is past half way.
+        Engine.Run(0.2f);
+        Assert.Contains("coinsTxt: 571.42K", Screen);
         Click("addMoneyBtn");
         Engine.Run(0.5f);
         Assert.Contains("coinsTxt: 1.01M", Screen);

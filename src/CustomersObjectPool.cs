@@ -55,8 +55,8 @@ public class CustomersObjectPool : MonoBehaviour
         {
             // A new instance gets the pool reference but no spawner, the same as pooled ones. The
             // caller assigns the spawner.
-            GameObject prefab = Instantiate(customerPrefabs[Random.Range(0, customerPrefabs.Count)], transform);
-            customer = prefab.GetComponent<Customer>();
+            GameObject customerGO = Instantiate(customerPrefabs[Random.Range(0, customerPrefabs.Count)], transform);
+            customer = customerGO.GetComponent<Customer>();
             customer.AssignPool(this);
         }
 

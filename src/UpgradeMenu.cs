@@ -96,28 +96,26 @@ public class UpgradeMenu : MonoBehaviour
 
     private void UpdateButtonStates()
     {
-        // Despite its name, currentLevel holds the location settings; tempLevel holds the level
-        // itself.
-        var currentLevel = GameManager.Instance.GetCurrentLocationSettings();
+        var settings = GameManager.Instance.GetCurrentLocationSettings();
         int tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].lobbyCapacityLevel;
 
         // The button is disabled when the multiplied price is above softCurrency or the level
         // equals its max level from settings.
-        if ((ulong)(long)(currentLevel.multiplier * BalanceMath.CalculateLobbyCapacityLevelPrice(currentLevel, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == currentLevel.lobbyMaxLevel)
+        if ((ulong)(settings.multiplier * BalanceMath.CalculateLobbyCapacityLevelPrice(settings, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == settings.lobbyMaxLevel)
             uLobbyCapacityBtn.interactable = false;
         else
             uLobbyCapacityBtn.interactable = true;
 
         tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].customerFrequencyLevel;
 
-        if ((ulong)(long)(currentLevel.multiplier * BalanceMath.CalculateCustomerFrequencyLevelPrice(currentLevel, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == currentLevel.customerFrequencyMaxLevel)
+        if ((ulong)(settings.multiplier * BalanceMath.CalculateCustomerFrequencyLevelPrice(settings, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == settings.customerFrequencyMaxLevel)
             uQueueFrequencyBtn.interactable = false;
         else
             uQueueFrequencyBtn.interactable = true;
 
         tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].queueCapacityLevel;
 
-        if ((ulong)(long)(currentLevel.multiplier * BalanceMath.CalculateQueueCapacityPrice(currentLevel, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == currentLevel.queueMaxLevel)
+        if ((ulong)(settings.multiplier * BalanceMath.CalculateQueueCapacityPrice(settings, tempLevel)) > GameManager.Instance.softCurrency || tempLevel == settings.queueMaxLevel)
             uQueueCapacityBtn.interactable = false;
         else
             uQueueCapacityBtn.interactable = true;
@@ -151,19 +149,17 @@ public class UpgradeMenu : MonoBehaviour
     private void UpdateLobbyCapacityPrice()
     {
         int tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].lobbyCapacityLevel;
-        var currentLevel = GameManager.Instance.GetCurrentLocationSettings();
-        lobbyLevel.text = tempLevel.ToString() + "/" + currentLevel.lobbyMaxLevel.ToString();
+        var settings = GameManager.Instance.GetCurrentLocationSettings();
+        lobbyLevel.text = tempLevel.ToString() + "/" + settings.lobbyMaxLevel.ToString();
 
         // At or above the max level the label shows MAX and no price is computed.
-        if (tempLevel >= currentLevel.lobbyMaxLevel)
+        if (tempLevel >= settings.lobbyMaxLevel)
         {
             uLobbyCapacityBtn.transform.GetComponentInChildren<Text>().text = "MAX";
         }
         else
         {
-            // The price is computed in int here, while UpdateButtonStates widens it through long
-            // before comparing.
-            int price = currentLevel.multiplier * BalanceMath.CalculateLobbyCapacityLevelPrice(currentLevel, tempLevel);
+            int price = settings.multiplier * BalanceMath.CalculateLobbyCapacityLevelPrice(settings, tempLevel);
             uLobbyCapacityBtn.transform.GetComponentInChildren<Text>().text = NiceCurrencyFormat.GetValue((ulong)price, 2);
         }
 
@@ -179,16 +175,16 @@ public class UpgradeMenu : MonoBehaviour
     private void UpdateQueueCapacityPrice()
     {
         int tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].queueCapacityLevel;
-        var currentLevel = GameManager.Instance.GetCurrentLocationSettings();
-        queueLevel.text = tempLevel.ToString() + "/" + currentLevel.queueMaxLevel.ToString();
+        var settings = GameManager.Instance.GetCurrentLocationSettings();
+        queueLevel.text = tempLevel.ToString() + "/" + settings.queueMaxLevel.ToString();
 
-        if (tempLevel >= currentLevel.queueMaxLevel)
+        if (tempLevel >= settings.queueMaxLevel)
         {
             uQueueCapacityBtn.transform.GetComponentInChildren<Text>().text = "MAX";
         }
         else
         {
-            int price = currentLevel.multiplier * BalanceMath.CalculateQueueCapacityPrice(currentLevel, tempLevel);
+            int price = settings.multiplier * BalanceMath.CalculateQueueCapacityPrice(settings, tempLevel);
             uQueueCapacityBtn.transform.GetComponentInChildren<Text>().text = NiceCurrencyFormat.GetValue((ulong)price, 2);
         }
 
@@ -200,16 +196,16 @@ public class UpgradeMenu : MonoBehaviour
     private void UpdateFrequencyPrice()
     {
         int tempLevel = GameManager.Instance.progress.locationProgressList[GameManager.Instance.currentLocationNumber].customerFrequencyLevel;
-        var currentLevel = GameManager.Instance.GetCurrentLocationSettings();
-        frequencyLevel.text = tempLevel.ToString() + "/" + currentLevel.customerFrequencyMaxLevel.ToString();
+        var settings = GameManager.Instance.GetCurrentLocationSettings();
+        frequencyLevel.text = tempLevel.ToString() + "/" + settings.customerFrequencyMaxLevel.ToString();
 
-        if (tempLevel >= currentLevel.customerFrequencyMaxLevel)
+        if (tempLevel >= settings.customerFrequencyMaxLevel)
         {
             uQueueFrequencyBtn.transform.GetComponentInChildren<Text>().text = "MAX";
         }
         else
         {
-            int price = currentLevel.multiplier * BalanceMath.CalculateCustomerFrequencyLevelPrice(currentLevel, tempLevel);
+            int price = settings.multiplier * BalanceMath.CalculateCustomerFrequencyLevelPrice(settings, tempLevel);
             uQueueFrequencyBtn.transform.GetComponentInChildren<Text>().text = NiceCurrencyFormat.GetValue((ulong)price, 2);
         }
 

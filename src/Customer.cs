@@ -105,8 +105,6 @@ public class Customer : MonoBehaviour
     /// </summary>
     public void Slide(List<Transform> entrancePath, List<Transform> slidePath, List<Transform> swimingPath, Vector3 exit, float slideSpeed)
     {
-        float baseSlideSpeed = slideSpeed;
-
         sliding = true;
         if (speedUp)
         {
@@ -122,11 +120,11 @@ public class Customer : MonoBehaviour
 
         //Before slides - entrance road motion
         float distanceLastEntranceNodeToSlideStart = Vector3.Distance(entrancePath[0].position, entrancePath[1].position);
-        float entranceRoadLastNodeTime = distanceLastEntranceNodeToSlideStart / baseSlideSpeed;
+        float entranceRoadLastNodeTime = distanceLastEntranceNodeToSlideStart / slideSpeed;
 
         tweenSequence.Append(transform.DOMove(entrancePath[1].position, entranceRoadLastNodeTime));
         //When starting slide
-        tweenSequence.Append(transform.DOMove(slidePath[0].position, 0.1f / baseSlideSpeed)
+        tweenSequence.Append(transform.DOMove(slidePath[0].position, 0.1f / slideSpeed)
             .OnComplete(delegate ()
             {
                 animator.SetInteger("State", 2);
@@ -137,7 +135,7 @@ public class Customer : MonoBehaviour
         for (int i = 1; i < slidePath.Count; i++)
         {
             float distanceBetweenNodes = Vector3.Distance(slidePath[i].position, slidePath[i - 1].position);
-            float moveTime = distanceBetweenNodes / baseSlideSpeed;
+            float moveTime = distanceBetweenNodes / slideSpeed;
             tweenSequence.Append(transform.DOMove(slidePath[i].position, moveTime).SetEase(Ease.Linear));
             tweenSequence.Join(transform.DORotateQuaternion(slidePath[i].rotation, moveTime));
         }
@@ -146,11 +144,11 @@ public class Customer : MonoBehaviour
         tweenSequence.AppendCallback(CustomerDone);
 
         //After slide - before and after swimming motion
-        tweenSequence.Append(transform.DOMove(swimingPath[0].position, 0.05f / baseSlideSpeed));
+        tweenSequence.Append(transform.DOMove(swimingPath[0].position, 0.05f / slideSpeed));
         for (int i = 1; i < swimingPath.Count; i++)
         {
             float distanceBetweenNodes = Vector3.Distance(swimingPath[i].position, swimingPath[i - 1].position);
-            float moveTime = distanceBetweenNodes / baseSlideSpeed;
+            float moveTime = distanceBetweenNodes / slideSpeed;
             tweenSequence.Append(transform.DOMove(swimingPath[i].position, moveTime).SetEase(Ease.Linear));
             tweenSequence.Join(transform.DORotateQuaternion(swimingPath[i].rotation, moveTime));
         }

@@ -115,8 +115,7 @@ public class CustomerSpawner : MonoBehaviour
     private void SetTicketPrice()
     {
         ticketPriceNormal = locationSettings.ticketLevels.Find(q => q.level == GameManager.Instance.progress.locationProgressList[locationSettings.locationNumber].ticketLevel).ticketIncome;
-        // The multiplier is cast to int, so 1.5 multiplies by 1.
-        ticketPriceNormal *= (int)locationSettings.multiplier;
+        ticketPriceNormal *= locationSettings.multiplier;
     }
 
     private void UpgradeSlides()

@@ -120,7 +120,7 @@ public class Drone : MonoBehaviour
         for (int i = 0; i < 2; i++)
         {
             droneSequence.Append(droneTransform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.2f)).SetUpdate(true);
-            droneSequence.Append(droneTransform.DOScale(new Vector3(1f, 1f, 1f), 0.2f)).SetUpdate(true);
+            droneSequence.Append(droneTransform.DOScale(Vector3.one, 0.2f)).SetUpdate(true);
         }
     }
 
@@ -210,12 +210,9 @@ public class Drone : MonoBehaviour
             multiplier = 0.45f;
         }
 
-        float aux = reward;
-        aux *= multiplier;
         // Truncates toward zero after the float scaling.
-        reward = (ulong)aux;
-        int lvlMultiplier = GameManager.Instance.GetCurrentLocationSettings().multiplier;
-        reward = (ulong)lvlMultiplier * reward;
+        reward = (ulong)(reward * multiplier);
+        reward = (ulong)GameManager.Instance.GetCurrentLocationSettings().multiplier * reward;
     }
 
     void ClosePanel()

@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
 
             var income = locationSettings[currentLocationNumber].ticketLevels.Find(q => q.level == progress.locationProgressList[currentLocationNumber].ticketLevel).ticketIncome;
 
-            passiveIncome = (int)(minutes * 3 * income);
+            passiveIncome = minutes * 3 * income;
 
             if (progress.level > 0)
             {

@@ -48,8 +48,8 @@ public class PassiveIncome : MonoBehaviour
         ulong multiplier = (ulong) GameManager.Instance.GetCurrentLocationSettings().multiplier;
         // Example: 150 passive income at multiplier 4 gives 600 shown, 1800 on the tripled button.
         passiveIncome = multiplier * passiveIncome;
-        passiveIncomeTxt.text = NiceCurrencyFormat.GetValue ( (ulong) passiveIncome, minSplitValue: 2 );
-        x3PassiveIncomeTxt.text = NiceCurrencyFormat.GetValue ( (ulong) (3 * passiveIncome), minSplitValue: 2 );
+        passiveIncomeTxt.text = NiceCurrencyFormat.GetValue ( passiveIncome, minSplitValue: 2 );
+        x3PassiveIncomeTxt.text = NiceCurrencyFormat.GetValue ( 3 * passiveIncome, minSplitValue: 2 );
         timePassedTxt.text = GameManager.Instance.timePassed.Days.ToString() + "D:" + GameManager.Instance.timePassed.Hours.ToString() + "H:" + GameManager.Instance.timePassed.Minutes.ToString() + "M";
         AnalyticsManager.Instance.SendEvent ("offlineEarnings_shown");
         AudioManager.Instance.PlaySfx (openPanelSfx);

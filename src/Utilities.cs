@@ -56,17 +56,16 @@ public static class Utilities
     public static void LerpTextCoins(Text textLabel, ulong oldValue, ulong newValue, float lerpValue, System.Action callback = null)
     {
         float lerpAmount = 0f;
-        float targetAmount = lerpValue;
         var lerp = DOTween.Sequence();
 
         // lerpAmount runs from 0 to lerpValue and the interpolation factor from 0 to 1. Steps use
         // unscaled time, so the loop also ends while the time scale is zero.
-        while (lerpAmount < targetAmount)
+        while (lerpAmount < lerpValue)
         {
             lerpAmount += Time.unscaledDeltaTime;
             // Each step captures its own res, so every callback shows the value computed for that
             // step.
-            var res = Utilities.lerp(oldValue, newValue, System.Math.Min(lerpAmount / targetAmount, 1f));
+            var res = Utilities.lerp(oldValue, newValue, System.Math.Min(lerpAmount / lerpValue, 1f));
             lerp.AppendInterval(Time.unscaledDeltaTime);
             lerp.AppendCallback(delegate
             {
